@@ -1,0 +1,132 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using Microsoft.Win32;
+using System.IO;
+
+using System.Linq;
+
+namespace Custom
+{
+    // Line 
+    public class ValueSelector : UserControl
+    {
+        public int Index = 0;
+        public int r = 80;
+        public string Value;
+        private string desc;
+        private string path;
+        private string[] tokens;
+
+        // Construct
+        public ValueSelector(string Description, string ValuePath, string Values, string StartValue)
+        {
+            Value = StartValue;
+            desc = Description;
+            path = ValuePath;
+            tokens = Mtd.tokens(Values, '|');
+            // A start value that is not among the values selects the middle entry: for five values
+            // this is index 2, but Value keeps the start value.
+            Index = Mtd.findItem(Value, tokens);
+            if (Index == -1)
+                Index = tokens.Length/2;
+            Size = new Size(480, 58);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            // Drawing
+            Graphics g = e.Graphics;
+            Pen p = new Pen(Color.Black, 2);
+            SolidBrush sb = new SolidBrush(Color.Red);
+            g.DrawString(desc, new Font("Tahoma", 8, FontStyle.Bold), sb, 10, 8);
+
+            // Class
+            sb.Color = Color.Black;
+            // Path
+            if ((path.Length > 25) && (path.Contains('\\')))
+            {
+                // path itself is rewritten during paint, so later paints see the shortened form
+                // and do not shorten it again.
+                string startpath = path.Substring(0, path.IndexOf('\\'));
+
+                // Leading folders are dropped until the rest is at most 18 characters or has no
+                // more separators; the first folder is then put back in front, as in
+                // "root\...\tail".
+                while (path.Length > 18 && path.Contains('\\'))
+                    path = path.Substring(path.IndexOf('\\') + 1);
+                path = startpath + "\\...\\" + path;
+            }
+                // Draw path
+            g.DrawString(path, new Font("Tahoma", 7, FontStyle.Bold), sb, 10, 32);
+            // Selection Button array
+            g.DrawRectangle(p, r+100, 16, 150, 30);
+            sb.Color = Color.FromArgb(75, 145, 195);
+            g.FillRectangle(sb, r + 101, 16, 30, 28);
+            g.FillRectangle(sb, r + 220, 16, 29, 28);
+            sb.Color = Color.White;
+            g.FillRectangle(sb, r + 132, 19, 87, 28);
+            // Arrow buttons sit at r+100 to r+130 and r+220 to r+250; moving r shifts the whole
+            // selector.
+            g.DrawString("<", new Font("Tahoma", 9, FontStyle.Regular), sb, r + 105, 14);
+            g.DrawString(">", new Font("Tahoma", 9, FontStyle.Regular), sb, r + 228, 14);
+            sb.Color = Color.Black;
+            // Value (current)
+            g.DrawString(Value, new Font("Tahoma", 8, FontStyle.Regular), sb, new Rectangle(r + 140, 20, 75, 30));
+        }
+
+        // Gotfocus & lostfocus
+        protected override void OnGotFocus(EventArgs e)
+        {
+            BackColor = Color.FromArgb(225, 245, 255);
+        }
+        protected override void OnLostFocus(EventArgs e)
+        {
+            BackColor = SystemColors.Control;
+        }
+
+        // press button
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            // arrow control
+            if (e.KeyCode == Keys.Left)
+                ValueDown();
+            else if (e.KeyCode == Keys.Right)
+                ValueUp();
+        }
+
+        // press button
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            // The hit areas match the drawn buttons horizontally; vertically they run from 22 to
+            // 50, while the buttons are drawn from 16 to 46.
+            if (e.X > r + 100 && e.X < r + 130 && e.Y > 22 && e.Y < 50)
+                ValueDown();
+            if (e.X > r + 220 && e.X < r + 250 && e.Y > 22 && e.Y < 50)
+                ValueUp();
+        }
+
+        // change value to lower(-1) state
+        private void ValueDown()
+        {
+            // Both ends stop the value; it does not wrap around.
+            if (Index == 0)
+                return;
+
+            Index--;
+            Value = tokens[Index];
+            Refresh();
+        }
+
+        // change value to higher state
+        private void ValueUp()
+        {
+            if (Index == tokens.Length - 1)
+                return;
+
+            Index++;
+            Value = tokens[Index];
+            Refresh();
+        }
+    }
+}
