@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Misc; 
 using Microsoft.WindowsCE.Forms;
 using Custom;
 
@@ -90,6 +89,7 @@ namespace Custom
 				bar.Buttons[i].Tag = "";
 			}
 			bar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(bar_ButtonClick);
+			bar.Dock = DockStyle.Bottom;
 			//
 			// Widget Menu
 			//
@@ -105,14 +105,15 @@ namespace Custom
 			// mainPanel
 			//
 			this.mainPanel.BackColor = System.Drawing.Color.FromArgb(((System.Int32)(((System.Byte)(255)))), ((System.Int32)(((System.Byte)(255)))), ((System.Int32)(((System.Byte)(192)))));
-			this.mainPanel.Location = new System.Drawing.Point(2,2);
+			this.mainPanel.Location = new System.Drawing.Point(0,0);
 			this.mainPanel.Name = "mainPanel";
-			this.mainPanel.Size = new System.Drawing.Size(236, 266);			
+			FormTE_Resize(this, EventArgs.Empty);
 		}	
 
 		private void FormTE_Resize(object sender, System.EventArgs e)
 		{
-			mainPanel.Size = Size;
+			// The toolbar is docked at the bottom of the client area; mainPanel fills the rest.
+			mainPanel.Size = new Size(ClientSize.Width, ClientSize.Height - bar.Height);
 		}
 
 		private void FormTE_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -130,10 +131,10 @@ namespace Custom
 
 		private void keyboard_EnabledChanged(object sender, System.EventArgs e)
 		{
-			// When the input panel hides, the panel takes back the full form height. When it
+			// When the input panel hides, the panel takes back the height above the toolbar. When it
 			// shows, the panel shrinks by the keyboard height, so the caret is scrolled back into
 			// view.
-			if(keyboard.Enabled == false) mainPanel.Height = Height;
+			if(keyboard.Enabled == false) mainPanel.Height = ClientSize.Height - bar.Height;
 			else mainPanel.Height = mainPanel.Height - keyboard.Bounds.Height; 
 			getDocAt(selected).textArea.ScrollToCaret();
 		}
@@ -257,7 +258,7 @@ namespace Custom
 			// An empty textcwd falls back to \My Documents\Untitled.txt as the default new file
 			// path.
 			if(getDocAt(selected).textcwd == "") getDocAt(selected).textfile = @"\My Documents\"+"Untitled.txt";
-			else getDocAt(selected).textfile = getDocAt(selected).textcwd+"\\"+"Untitled.txt";
+			else getDocAt(selected).textfile = System.IO.Path.Combine(getDocAt(selected).textcwd, "Untitled.txt");
 			setName();
 			showDoc();
 			Mtd.RestoreKeyboardIcon();

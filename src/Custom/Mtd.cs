@@ -248,8 +248,8 @@ namespace Custom
         }
         public static void fileWrite(string filename, byte[] content)
         {
-            // FileMode.Truncate needs the file to exist already, so writing to a new name throws.
-            FileStream fs = File.Open(filename, FileMode.Truncate);
+            // FileMode.Create makes the file when it is missing and truncates it otherwise.
+            FileStream fs = File.Open(filename, FileMode.Create);
             fs.Write(content, 0, content.Length);
             fs.Close();
         }
