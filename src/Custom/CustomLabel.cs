@@ -144,7 +144,7 @@ namespace Custom
 
 		/// <summary>
 		/// Wraps lines wider than the panel by turning a space into a newline, rewriting text in
-		/// place; a line with no earlier space stays unwrapped.
+		/// place; a line with no space stays unwrapped.
 		/// </summary>
 		private void TextFormat()
 		{
@@ -163,14 +163,13 @@ namespace Custom
 					{    
 						if ((int)g.MeasureString(text.Substring(i,s-i),this.Font).Width >= base.Width)
 						{
-							// The break goes at the last space before the overflowing word; i
-							// moves past it so the remainder is measured as a new line.
-							s = text.LastIndexOf(' ',s-1);
-							if (s >= 0) 
-							{
-								text = text.Remove(s,1);
-								text = text.Insert(s,"\n");
-							}
+							// The break goes at the last space of this line before the overflowing
+							// word, or at this space when the line's first word is already too
+							// wide; i moves past it so the remainder is measured as a new line.
+							int prev = s > i ? text.LastIndexOf(' ',s-1,s-i) : -1;
+							if (prev >= 0) s = prev;
+							text = text.Remove(s,1);
+							text = text.Insert(s,"\n");
 							i = s + 1;
 						}
 						s = text.IndexOf(' ',s+1);

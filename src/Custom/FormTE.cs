@@ -90,6 +90,7 @@ namespace Custom
 			}
 			bar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(bar_ButtonClick);
 			bar.Dock = DockStyle.Bottom;
+			bar.Resize += new System.EventHandler(this.FormTE_Resize);
 			//
 			// Widget Menu
 			//
