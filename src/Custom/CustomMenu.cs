@@ -242,6 +242,13 @@ namespace Custom
         // On loss of any focus, check if I am focused, or another item is, or if I should pass it on
         private void Item_LostFocus(object sender, EventArgs e)
         {
+            // Under Mono the item that takes the focus gets it only after this event, so the
+            // check runs once the focus has moved.
+            if (sender != this)
+            {
+                BeginInvoke(new EventHandler(Item_LostFocus), this, e);
+                return;
+            }
             // If any item is focused, dont get focus lost
             for (int i = 0; i < Controls.Count; ++i)
                 if (Controls[i].Focused)

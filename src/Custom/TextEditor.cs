@@ -268,7 +268,7 @@ namespace Custom
 			string target = textFindBar.Target;
 			if(target == "") return;
 			// The search starts after the caret or the selection and wraps to the top.
-			int i = textArea.Text.IndexOf(target, textArea.SelectionStart + textArea.SelectionLength, StringComparison.Ordinal);
+			int i = textArea.Text.IndexOf(target, textArea.SelectionStart + textArea.SelectedText.Length, StringComparison.Ordinal);
 			if(i < 0) i = textArea.Text.IndexOf(target, StringComparison.Ordinal);
 			if(i < 0){
 				MessageBox.Show("\"" + target + "\" not found", "Find");
@@ -372,6 +372,7 @@ namespace Custom
 				return;
 			}
 			textArea.Text = readText(path);
+			textArea.Select(0, 0);
 			fileDone(path);
 		}
 
