@@ -234,8 +234,8 @@ namespace Custom
             else
             {
                 //Inserisce lo slash davanti al path impostato
-                if(!sfld.Text.StartsWith("\\"))
-                    sfld.Text = "\\"+sfld.Text;
+                if(!sfld.Text.StartsWith(Path.DirectorySeparatorChar.ToString()))
+                    sfld.Text = Path.DirectorySeparatorChar+sfld.Text;
                 //Controlla l'effettivo esistere della cartella, se specificato
                 if(!Directory.Exists(sfld.Text))
                 {
