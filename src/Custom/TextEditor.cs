@@ -170,6 +170,8 @@ namespace Custom
 		private void applyFont()
 		{
 			textArea.Font = new Font("Tahoma", cfg[5], (FontStyle)cfg[6]);
+			// Mono sizes the box to one line when its font changes: dock it again.
+			PerformLayout();
 			textArea.ForeColor = SettingsBox.IndexToColor(cfg[7]);
 			textArea.BackColor = SettingsBox.IndexToColor(cfg[8]);
 		}

@@ -176,6 +176,7 @@ public class BarsAndMenusTests : Ui
         MainMenu(5);
         Assert.Equal(9f, TextArea().Font.Size);
         Assert.Equal(9, Doc.cfg[5]);
+        Assert.True(TextArea().Height > 200, "the text area keeps filling the editor");
         for (int i = 0; i < 10; i++) MainMenu(6);
         Assert.Equal(1f, TextArea().Font.Size);
 
