@@ -8,12 +8,6 @@ using Xunit;
 // Issue "The editor's bars and menus".
 public class BarsAndMenusTests : Ui
 {
-    void MainMenu(int item)
-    {
-        RingClick(4);
-        Choose(Doc.textAddList, item);
-    }
-
     void EditMenu(int item)
     {
         RingClick(3);
@@ -47,8 +41,6 @@ public class BarsAndMenusTests : Ui
         bar.find.Text = "";
         Assert.Null(Answer("OK", () => Key(bar.find, Keys.Enter)));
     }
-
-    TextBox TextArea() { return Doc.textArea; }
 
     [Fact]
     public void ShortcutBarTogglesAndCopiesFromOneTabToAnother()

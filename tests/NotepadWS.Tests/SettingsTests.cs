@@ -8,12 +8,6 @@ using Xunit;
 // Issue "Settings and per-tab configuration".
 public class SettingsTests : Ui
 {
-    void MainMenu(int item)
-    {
-        RingClick(4);
-        Choose(Doc.textAddList, item);
-    }
-
     SettingsBox OpenSettings()
     {
         MainMenu(10);
@@ -72,8 +66,6 @@ public class SettingsTests : Ui
         MouseDown(files.Controls[0], 1, 1);                        // one click opens a.txt
         Assert.Equal("from the start folder", TextArea().Text);
     }
-
-    TextBox TextArea() { return Doc.textArea; }
 
     [Fact]
     public void ApplyToAllTabsReachesTheOtherTabAndEveryTabFile()

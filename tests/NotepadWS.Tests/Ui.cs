@@ -120,6 +120,14 @@ public abstract class Ui : IDisposable
         Call(widget, "OnClick", EventArgs.Empty);
     }
 
+    protected void MainMenu(int item)
+    {
+        RingClick(4);
+        Choose(Doc.textAddList, item);
+    }
+
+    protected TextBox TextArea() { return Doc.textArea; }
+
     protected static void Choose(CustomMenu menu, int item)
     {
         MouseDown(menu.Controls[item], 1, 1);
