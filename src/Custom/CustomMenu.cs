@@ -55,6 +55,10 @@ namespace Custom
             this.BackColor = bkcolor;
             base.OnLostFocus(e);
         }
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+        }
 
         // Select this item
         protected override void OnMouseDown(MouseEventArgs e)
@@ -104,6 +108,10 @@ namespace Custom
         {
             this.BackColor = bkcolor;
             base.OnLostFocus(e);
+        }
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
         }
 
         // Select this item

@@ -368,6 +368,9 @@ namespace Custom {
 			protected override void OnLostFocus (EventArgs e) {
 				BackColor = bkcolor;
 			}
+			protected override bool IsInputKey (Keys keyData) {
+				return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+			}
 			protected override void OnMouseDown (MouseEventArgs e) {
 				// With single-click set, one press opens the item at once; otherwise a press only
 				// selects it and a double click opens it.
@@ -414,6 +417,7 @@ namespace Custom {
 			}
 			protected override void OnGotFocus (EventArgs e) { BackColor = Color.Lavender; }
 			protected override void OnLostFocus (EventArgs e) { BackColor = Color.Beige; }
+			protected override bool IsInputKey (Keys keyData) { return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData); }
 			/// <summary>
 			/// The bar is split from the right: the last 48 pixels close the dialog, the next 96
 			/// pixels are save or the filter menu, and the rest moves up one level.

@@ -258,7 +258,7 @@ namespace Custom
 			
 			// An empty textcwd falls back to \My Documents\Untitled.txt as the default new file
 			// path.
-			if(getDocAt(selected).textcwd == "") getDocAt(selected).textfile = @"\My Documents\"+"Untitled.txt";
+			if(getDocAt(selected).textcwd == "") getDocAt(selected).textfile = System.IO.Path.Combine(@"\My Documents", "Untitled.txt");
 			else getDocAt(selected).textfile = System.IO.Path.Combine(getDocAt(selected).textcwd, "Untitled.txt");
 			setName();
 			showDoc();

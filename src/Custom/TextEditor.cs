@@ -41,9 +41,15 @@ namespace Custom
 		public CustomLabel textLabel = new CustomLabel();
 		public CustomMenu textEditList = new CustomMenu();
 		public CustomMenu textAddList = new CustomMenu();
-		public string textfile = "";
+		private string file = "";
 		public string textcwd = "";
 		public string textsel = "";
+		// FormTE names a new document itself, so the path label follows the name as it is set.
+		public string textfile
+		{
+			get { return file; }
+			set { file = value; textLabel.Text = value; }
+		}
 		private FileBrowser browser;
 		private bool saving = false;
 		private const string dir = @"\My Documents\SylaLor";
@@ -76,6 +82,9 @@ namespace Custom
 			textFindBar.TextReplace += new EventHandler(textFindBar_TextReplace);
 			textUserBar.ButtonIndex += new EventHandler(textUserBar_ButtonIndex);
 			Controls.Add(textArea);
+			// Mono moves a control's window into its parent's only when the parent has one: the
+			// path label makes its window as soon as it is sized, so the editor makes its own first.
+			CreateHandle();
 			Control[] bars = { textUserBar, textFindBar, textLabel, textStatBar };
 			foreach(Control b in bars){
 				b.Height = 40;

@@ -85,6 +85,11 @@ namespace Custom
             BackColor = SystemColors.Control;
         }
 
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Left || keyData == Keys.Right || base.IsInputKey(keyData);
+        }
+
         // press button
         protected override void OnKeyDown(KeyEventArgs e)
         {

@@ -100,6 +100,9 @@ namespace Custom {
                 EnterDown(sender,e);
             }
         }
+        protected override bool IsInputKey(Keys keyData) {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+        }
         void WidgetList_LostFocus(object sender, EventArgs e) {
             Focus();
         }
