@@ -91,7 +91,9 @@ public class BarsAndMenusTests : Ui
         Assert.True(Doc.textLabel.Visible);
         Assert.Equal(1, Doc.cfg[3]);
         Assert.Equal(path, Doc.textLabel.Text.Replace('\n', ' '));
+        Assert.True(DarkPixels(Doc.textLabel) > 100, "the label shows its text and border");
     }
+
 
     [Fact]
     public void EditMenuActionsAndSearches()
@@ -111,10 +113,10 @@ public class BarsAndMenusTests : Ui
         Assert.Equal("hello", Doc.textsel);
         TextArea().Select(11, 0);
         RingClick(3);
-        Key(Doc.textEditList.Controls[0], Keys.Down);
-        Key(Doc.textEditList.Controls[0], Keys.Down);
-        Key(Doc.textEditList.Controls[0], Keys.Down);
-        Key(Doc.textEditList.Controls[0], Keys.Enter);             // Paste
+        Key(Doc.textEditList, Keys.Down);
+        Key(Doc.textEditList, Keys.Down);
+        Key(Doc.textEditList, Keys.Down);
+        Key(Doc.textEditList, Keys.Enter);                         // Paste
 
         Assert.Equal("hello worldhello", TextArea().Text);
         TextArea().Tag = "let";
@@ -148,9 +150,16 @@ public class BarsAndMenusTests : Ui
     public void MainMenuChangesBarsWrapAndFontAndCfgFollows()
     {
         Start();
+        RingClick(4);
+        Key(Doc.textAddList, Keys.Down);
+        Key(Doc.textAddList, Keys.Down);
+        Key(Doc.textAddList, Keys.Up);
+        Key(Doc.textAddList, Keys.Enter);                          // Shortcut bar
+        Assert.True(Doc.textUserBar.Visible);
+        Assert.False(Doc.textFindBar.Visible);
         for (int bar = 0; bar < 4; bar++)
         {
-            MainMenu(bar);
+            if (bar != 1) MainMenu(bar);
             Assert.Equal(1, Doc.cfg[bar]);
         }
         Assert.True(Doc.textFindBar.Visible && Doc.textUserBar.Visible && Doc.textStatBar.Visible && Doc.textLabel.Visible);

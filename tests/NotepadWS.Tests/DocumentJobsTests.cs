@@ -68,6 +68,8 @@ public class DocumentJobsTests : Ui
         FormTE form = Start();
         ClickTab(0);
         Assert.True(Ring.Visible);
+        Color centre = Shot(Get<PictureBox[]>(Ring, "widgets")[1]).GetPixel(32, 32);
+        Assert.Equal(Color.White.ToArgb(), centre.ToArgb());       // the placeholder, not the teal
         CustomLabel popup = Get<CustomLabel>(Ring, "popup");
         Assert.Same(form, popup.Parent);
         Assert.Equal("Open file", popup.Text);
@@ -96,6 +98,7 @@ public class DocumentJobsTests : Ui
     {
         Write(Path.Combine("sub", "a.txt"), "text a");
         Write(Path.Combine("sub", "b.log"), "log b");
+        Directory.CreateDirectory(Path.Combine(Temp, "empty"));
         FormTE form = Start(Write("first.txt", "first"));
 
         RingClick(0);
@@ -105,12 +108,14 @@ public class DocumentJobsTests : Ui
         var bar = Child<FileBrowser.FileBrowserBar>(browser);
         Assert.Equal(Temp, box.cFolder);
         Assert.Equal(bar.Right, browser.Width);
-        Call(box.Controls[0], "OnDoubleClick", EventArgs.Empty);   // sub
+        Key(bar, Keys.Down);                                       // empty
+        Key(box, Keys.Down);                                       // sub
+        Key(box, Keys.Enter);
         Assert.Equal(Path.Combine(Temp, "sub"), box.cFolder);
         Assert.Equal(1, box.count);                               // txt filter: a.txt
         Key(bar, Keys.Enter);                                      // [..]
         Assert.Equal(Temp, box.cFolder);
-        Call(box.Controls[0], "OnDoubleClick", EventArgs.Empty);
+        Call(box.Controls[1], "OnDoubleClick", EventArgs.Empty);
 
         MouseDown(bar, bar.Width - 100, 10);                       // filter menu
         CustomMenu filters = Child<CustomMenu>(browser);
@@ -133,8 +138,14 @@ public class DocumentJobsTests : Ui
     public void SaveFileWritesNewAndExistingFiles()
     {
         Directory.CreateDirectory(Path.Combine(Temp, "sub"));
+        FormTE form = Start();                                     // no folder yet
+        RingClick(2);
+        Assert.Equal(@"\My Documents", Child<FileBrowser.FileBrowserLabel>(Browser(form)).itext);
+        Assert.Equal("Untitled.txt", Child<FileBrowser.FileBrowserInput>(Browser(form)).FileName);
+        MouseDown(Child<FileBrowser.FileBrowserBar>(Browser(form)), 470, 10);   // x
+
         Start(Write("old.txt", "old")).Close();
-        FormTE form = Start();                                     // new document in Temp
+        form = Start();                                            // new document in Temp
         Doc.textArea.Text = "new text";
         Assert.Equal("set", Doc.textArea.Tag);
 

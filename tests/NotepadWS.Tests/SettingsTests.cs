@@ -34,6 +34,7 @@ public class SettingsTests : Ui
         FormTE form = Start();
         MainMenu(0);                                               // find bar
         MainMenu(2);                                               // status bar
+        MainMenu(3);                                               // path label
         MainMenu(5);                                               // bigger font
         MainMenu(8);                                               // font colour
         SettingsBox box = OpenSettings();
@@ -52,7 +53,9 @@ public class SettingsTests : Ui
         Assert.True(Doc.textFindBar.Visible);
         Assert.True(Doc.textStatBar.Visible);
         Assert.False(Doc.textUserBar.Visible);
-        Assert.False(Doc.textLabel.Visible);
+        Assert.True(Doc.textLabel.Visible);
+        Assert.Equal(Doc.textfile, Doc.textLabel.Text.Replace('\n', ' '));
+        Assert.True(DarkPixels(Doc.textLabel) > 100);
         Assert.Equal(9f, TextArea().Font.Size);
         Assert.Equal(Color.Blue, TextArea().ForeColor);
         Assert.True(TextArea().WordWrap);
@@ -114,17 +117,24 @@ public class SettingsTests : Ui
     [Fact]
     public void ValueSelectorStepsThroughItsValuesAndStopsAtBothEnds()
     {
-        ValueSelector selector = new ValueSelector("Size", @"\My Documents", "a|b|c|d|e", "z");
-        Assert.Equal(2, selector.Index);
-        Assert.Equal("z", selector.Value);
-        Key(selector, Keys.Right);
-        Assert.Equal("d", selector.Value);
-        for (int i = 0; i < 3; i++) MouseDown(selector, selector.r + 230, 30);
-        Assert.Equal(4, selector.Index);
-        Assert.Equal("e", selector.Value);
-        for (int i = 0; i < 5; i++) Key(selector, Keys.Left);
-        MouseDown(selector, selector.r + 110, 30);
-        Assert.Equal(0, selector.Index);
-        Assert.Equal("a", selector.Value);
+        using (Form host = new Form())
+        {
+            ValueSelector selector = new ValueSelector("Size", @"\My Documents", "a|b|c|d|e", "z");
+            host.Controls.Add(selector);
+            host.Controls.Add(new Button());                       // where a dialog key would go
+            host.Show();
+            selector.Focus();
+            Assert.Equal(2, selector.Index);
+            Assert.Equal("z", selector.Value);
+            Key(selector, Keys.Right);
+            Assert.Equal("d", selector.Value);
+            for (int i = 0; i < 3; i++) MouseDown(selector, selector.r + 230, 30);
+            Assert.Equal(4, selector.Index);
+            Assert.Equal("e", selector.Value);
+            for (int i = 0; i < 5; i++) Key(selector, Keys.Left);
+            MouseDown(selector, selector.r + 110, 30);
+            Assert.Equal(0, selector.Index);
+            Assert.Equal("a", selector.Value);
+        }
     }
 }

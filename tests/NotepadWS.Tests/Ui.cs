@@ -21,6 +21,7 @@ public abstract class Ui : IDisposable
     protected Ui()
     {
         CleanTabFiles();
+        Directory.CreateDirectory(@"\My Documents");   // the device's documents folder
         Temp = Path.Combine(Path.GetTempPath(), "npws-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Temp);
     }
@@ -44,6 +45,8 @@ public abstract class Ui : IDisposable
         if (form != null && !form.IsDisposed) form.Dispose();
         FormTE.Arg = arg;
         form = new FormTE();
+        form.StartPosition = FormStartPosition.Manual;
+        form.Location = Point.Empty;
         form.ClientSize = new Size(480, 600);
         form.Show();
         Application.DoEvents();
@@ -78,9 +81,49 @@ public abstract class Ui : IDisposable
         throw new MissingMethodException(method);
     }
 
+    /// <summary>
+    /// Sends a key down as the message loop does: to the focused control in c (c takes the focus
+    /// when nothing in it has it), to its PreProcessMessage and, unless that took the key as a
+    /// dialog key, to its window procedure.
+    /// </summary>
     protected static void Key(Control c, Keys key)
     {
-        Call(c, "OnKeyDown", new KeyEventArgs(key));
+        Control target = Focused(c);
+        if (target == null) { c.Focus(); Application.DoEvents(); target = Focused(c) ?? c; }
+        Message m = Message.Create(target.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero);   // WM_KEYDOWN
+        if (!target.PreProcessMessage(ref m)) Call(target, "WndProc", m);
+        Application.DoEvents();
+    }
+
+    static Control Focused(Control c)
+    {
+        if (c.Focused) return c;
+        foreach (Control child in c.Controls)
+        {
+            Control focused = Focused(child);
+            if (focused != null) return focused;
+        }
+        return null;
+    }
+
+    /// <summary>What the display shows of c's client area.</summary>
+    protected static Bitmap Shot(Control c)
+    {
+        for (int i = 0; i < 5; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        Rectangle r = c.RectangleToScreen(c.ClientRectangle);
+        Bitmap b = new Bitmap(r.Width, r.Height);
+        using (Graphics g = Graphics.FromImage(b)) g.CopyFromScreen(r.Location, Point.Empty, r.Size);
+        return b;
+    }
+
+    protected static int DarkPixels(Control c)
+    {
+        Bitmap shot = Shot(c);
+        int dark = 0;
+        for (int x = 0; x < shot.Width; x++)
+            for (int y = 0; y < shot.Height; y++)
+                if (shot.GetPixel(x, y).GetBrightness() < 0.3f) dark++;
+        return dark;
     }
 
     protected static void MouseDown(Control c, int x, int y)
