@@ -63,6 +63,8 @@ namespace Custom
 		protected override void OnResize(EventArgs e)
 		{
 			TextFormat();
+			base.OnResize(e);
+			Invalidate();
 		}
 
 
@@ -79,10 +81,13 @@ namespace Custom
 			// keeps right and bottom borders as thick as left and top.
 			if (Thickness % 2 == 0) { w++; h++; }  //thickness 2-4
 
-			if (DrawLeft)   e.Graphics.DrawLine(new Pen(BorderColor,Thickness),0,0,0,h);
-			if (DrawTop)    e.Graphics.DrawLine(new Pen(BorderColor,Thickness),0,0,w,0);
-			if (DrawRight)  e.Graphics.DrawLine(new Pen(BorderColor,Thickness),w,0,w,h);
-			if (DrawBottom) e.Graphics.DrawLine(new Pen(BorderColor,Thickness),0,h,w,h);
+			using (Pen pen = new Pen(BorderColor,Thickness))
+			{
+				if (DrawLeft)   e.Graphics.DrawLine(pen,0,0,0,h);
+				if (DrawTop)    e.Graphics.DrawLine(pen,0,0,w,0);
+				if (DrawRight)  e.Graphics.DrawLine(pen,w,0,w,h);
+				if (DrawBottom) e.Graphics.DrawLine(pen,0,h,w,h);
+			}
 		}
 
 
@@ -94,17 +99,18 @@ namespace Custom
 			g.DrawString(text,Font,fb,CaretX,CaretY);	
 
 			string sect;
-			Font   font = new Font("",Font.Size+2,FontStyle.Bold);
+			Font   big  = new Font("",Font.Size+2,FontStyle.Bold), font = big;
 			Brush  bk   = new SolidBrush(BackColor);
 			// Char 8 marks a numbered line: it is redrawn two points larger over a
-			// background-coloured box; the line needs a trailing newline or Substring throws.
-			int    h, i = text.IndexOf((char)8);	
+			// background-coloured box; the last line may end without a newline.
+			int    h, n, i = text.IndexOf((char)8);	
 
 			while (i >= 0) //numbered text
 			{
 				// The slice runs from after the marker through the newline, e.g. marker at 10 and
-				// newline at 15 gives 5 characters.
-				sect = text.Substring(i+1,text.IndexOf('\n',i)-i);
+				// newline at 15 gives 5 characters, or to the end of the text.
+				n    = text.IndexOf('\n',i);
+				sect = n < 0 ? text.Substring(i+1) : text.Substring(i+1,n-i);
 				h    = (int)g.MeasureString(text.Substring(0,i),this.Font).Height + CaretY;
 				g.FillRectangle(bk,CaretX,h,(int)g.MeasureString(sect,font).Width,25);
 				g.DrawString(sect,font,fb,CaretX,h); 
@@ -121,12 +127,13 @@ namespace Custom
 				if (text[i] == (char)8) 
 				{
 					i++;
-					font = new Font("",Font.Size+2,FontStyle.Bold);
+					font = big;
 				}
 				else
 					font = this.Font;
 
-				sect = text.Substring(i,text.IndexOf('\n',i)-i);
+				n    = text.IndexOf('\n',i);
+				sect = n < 0 ? text.Substring(i) : text.Substring(i,n-i);
 				g.FillRectangle(bk,CaretX,h,(int)g.MeasureString(sect,font).Width,30);
 
 				string[] sects = Mtd.tokens(sect,'\t');
@@ -138,7 +145,10 @@ namespace Custom
 				i += sect.Length;
 				i = text.IndexOf('\t',i);
 			}
-			g.Dispose();			
+			g.Dispose();
+			fb.Dispose();
+			bk.Dispose();
+			big.Dispose();
 		}
 
 
@@ -184,7 +194,8 @@ namespace Custom
 
 		public int TextHeight()
 		{
-			return (int)this.CreateGraphics().MeasureString(text,Font).Height;
+			using (Graphics g = this.CreateGraphics())
+				return (int)g.MeasureString(text,Font).Height;
 		}
 	}
 }

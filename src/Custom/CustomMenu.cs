@@ -21,7 +21,8 @@ namespace Custom
             itext = text;
             Font = new Font("", 12, FontStyle.Regular);
             // Width is measured once here, so later changes to itext or Font leave iWidth stale.
-            iWidth = (int)CreateGraphics().MeasureString(itext, Font).Width;
+            using (Graphics g = CreateGraphics())
+                iWidth = (int)g.MeasureString(itext, Font).Width;
         }
 
         // Repainting when changes to color, focus state, etc
@@ -36,10 +37,12 @@ namespace Custom
                 e.Graphics.DrawImage(iicon, 0, 0);
             }
 
-            e.Graphics.DrawString(itext, Font, new SolidBrush(Color.Black), imgx, 0);
+            using (SolidBrush b = new SolidBrush(Color.Black))
+                e.Graphics.DrawString(itext, Font, b, imgx, 0);
             // The separator is at y 47, the last row of the 48-pixel item height set by
             // CustomMenu.
-            e.Graphics.DrawLine(new Pen(HiglColor), 0, 47, Width, 47);
+            using (Pen p = new Pen(HiglColor))
+                e.Graphics.DrawLine(p, 0, 47, Width, 47);
         }
 
         // Changing to highlight & card
@@ -87,15 +90,18 @@ namespace Custom
         {
             itext = text;
             Font = new Font("", 9, FontStyle.Regular);
-            iWidth = (int)CreateGraphics().MeasureString(itext, Font).Width;
+            using (Graphics g = CreateGraphics())
+                iWidth = (int)g.MeasureString(itext, Font).Width;
         }
 
         // Repainting when changes to color, focus state, etc
         protected override void OnPaint(PaintEventArgs e)
         {
-            e.Graphics.DrawString(itext, Font, new SolidBrush(Color.Black), 4, 0);
+            using (SolidBrush b = new SolidBrush(Color.Black))
+                e.Graphics.DrawString(itext, Font, b, 4, 0);
             // The separator is at y 27, the last row of the 28-pixel small item height.
-            e.Graphics.DrawLine(new Pen(HiglColor), 0, 27, Width, 27);
+            using (Pen p = new Pen(HiglColor))
+                e.Graphics.DrawLine(p, 0, 27, Width, 27);
         }
 
         // Changing to highlight & card
@@ -166,9 +172,9 @@ namespace Custom
         }
         public void Add(string item, Bitmap icon)
         {
-            // Height grows by 48 for each item, even when SmallItems makes items 28 high.
+            // Height grows by one item height for each item: 48, or 28 with SmallItems.
             if (!FixedHeight)
-                Height = (Count + 1) * 48 + 4;
+                Height = (Count + 1) * (SmallItems ? 28 : 48) + 4;
             // add to controls.
             if (!SmallItems)
             {
@@ -216,7 +222,9 @@ namespace Custom
         // Clear all items
         public void Clear()
         {
-            // Clear removes the controls but does not reset Height.
+            // Clear removes and disposes the controls but does not reset Height.
+            for (int i = Controls.Count - 1; i >= 0; --i)
+                Controls[i].Dispose();
             if (Count > 0)
                 Controls.Clear();
 
@@ -265,22 +273,16 @@ namespace Custom
             if (Focused)
                 return;
 
-            // I am free!
-            try
-            {
-                // The handler is invoked inside a try, so an exception thrown inside the handler
-                // is also swallowed.
+            // I am free! With no event assigned, leave silently.
+            if (LostFocus != null)
                 LostFocus.Invoke(this, EventArgs.Empty);
-            }
-            catch
-            { /* No event assigned, leave silenty */ }
         }
 
         // On item selection, designate selection to parent.
         private void Item_ItemSelected(object sender, EventArgs e)
         {
-            // Throws if no handler is attached to GotSelection.
-            GotSelection.Invoke(this, EventArgs.Empty);
+            if (GotSelection != null)
+                GotSelection.Invoke(this, EventArgs.Empty);
         }
 
         // Focusing items cause the index to be changed to the respective value

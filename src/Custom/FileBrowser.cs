@@ -52,6 +52,7 @@ namespace Custom {
 			// Several filters are separated by '|', e.g. "txt|log"; the first one is used until
 			// the user picks another.
 			filters = Mtd.tokens(iniFilter, '|');
+			cFilter = 0;
 			dialogType = 0;
 			ShowDialog();
 		}
@@ -71,12 +72,15 @@ namespace Custom {
 			// save dialog has just default filter!
 			if (ext == "") { iniFilter = "all"; filters = new String[] { iniFilter }; }
 			else { iniFilter = ext; filters = Mtd.tokens(iniFilter, '|'); }
+			cFilter = 0;
 
 			dialogType = 1;
 			ShowDialog();
 		}
 		void ShowDialog () {
 			Controls.Clear();
+			// An open dialog has no filename row, also when this browser showed a save dialog.
+			tbf = null;
 			int vy = 0;
 			// label for current path
 			lab = new FileBrowserLabel((Bitmap)resources.GetObject("FolderOpen"), iniFolder);
@@ -237,6 +241,8 @@ namespace Custom {
 				BackColor =  Color.White;
 			}
 		   public void ShowDialog () {
+				// The old items are disposed as they go, so rebuilding the list leaks no windows.
+				for (int i = Controls.Count - 1; i >= 0; --i) Controls[i].Dispose();
 				Controls.Clear();
 				// Lists are rebuilt from disk on every call, so a folder change or filter change
 				// always shows current contents.
@@ -349,7 +355,10 @@ namespace Custom {
 				Tag = false;
 				// The width fits the icon column plus the measured text, so long names can scroll
 				// sideways in the list.
-				int labelWidth = (int)CreateGraphics().MeasureString(text, new Font("",12f,FontStyle.Regular)).Width;
+				int labelWidth;
+				using (Graphics g = CreateGraphics())
+				using (Font f = new Font("",12f,FontStyle.Regular))
+					labelWidth = (int)g.MeasureString(text, f).Width;
 				Size = new  Size(60 + labelWidth, 48);
 				SetStyle(0);
 			}
@@ -359,7 +368,9 @@ namespace Custom {
 			}
 			protected override void OnPaint (PaintEventArgs e) { // draw label
 				if (iicon != null) e.Graphics.DrawImage(iicon, 0, 0);
-				e.Graphics.DrawString(itext, new Font("",12f,FontStyle.Regular), new SolidBrush(Color.Black), 56f, 0f);
+				using (Font f = new Font("",12f,FontStyle.Regular))
+				using (SolidBrush b = new SolidBrush(Color.Black))
+					e.Graphics.DrawString(itext, f, b, 56f, 0f);
 				e.Graphics.DrawLine(pen, 0, 47, Screen.PrimaryScreen.WorkingArea.Width, 47);
 			}
 			protected override void OnGotFocus (EventArgs e) {
@@ -402,18 +413,25 @@ namespace Custom {
 			}
 			protected override void OnPaint (PaintEventArgs e) {
 				if (iicon != null) e.Graphics.DrawImage(iicon, 0, 0);
+				Font f = new Font("",12f,FontStyle.Regular), bold = new Font("",12f,FontStyle.Bold);
+				SolidBrush b = new SolidBrush(Color.Black);
 				// open dialog
-				e.Graphics.DrawString("[..]", new Font("",12f,FontStyle.Regular), new SolidBrush(Color.Black), 56f, 0f);
-				e.Graphics.FillRectangle(new SolidBrush(Color.BlanchedAlmond), Width - 143, 0, Width - 2, 46);
+				e.Graphics.DrawString("[..]", f, b, 56f, 0f);
+				b.Color = Color.BlanchedAlmond;
+				e.Graphics.FillRectangle(b, Width - 143, 0, Width - 2, 46);
 				e.Graphics.DrawLine(pen, Width - 144, 0, Width - 144, 47);
-				e.Graphics.DrawLine(new Pen(Color.Black), Width - 48, 0, Width - 48, 47);
+				e.Graphics.DrawLine(pen, Width - 48, 0, Width - 48, 47);
 				e.Graphics.DrawLine(pen, Width - 1, 0, Width - 1, Height - 1);
 				e.Graphics.DrawLine(pen, 0, 47, Width, 47);		
-				e.Graphics.DrawString("x", new Font("",12f,FontStyle.Bold), new SolidBrush(Color.Red), Width - 32, 0f);
+				b.Color = Color.Red;
+				e.Graphics.DrawString("x", bold, b, Width - 32, 0f);
 				if (dtype == 1)  // save dialog
-					e.Graphics.DrawString("save", new Font("",12f,FontStyle.Regular), new SolidBrush(Color.Red), Width - 130, 2f);
-				else  // open dialog
-					e.Graphics.DrawString(ifilter, new Font("",12f,FontStyle.Regular), new SolidBrush(Color.Blue), (float)(Width - 96 - (int)e.Graphics.MeasureString(ifilter,new Font("",12f,FontStyle.Regular)).Width/2), 2f);
+					e.Graphics.DrawString("save", f, b, Width - 130, 2f);
+				else { // open dialog
+					b.Color = Color.Blue;
+					e.Graphics.DrawString(ifilter, f, b, (float)(Width - 96 - (int)e.Graphics.MeasureString(ifilter,f).Width/2), 2f);
+				}
+				f.Dispose(); bold.Dispose(); b.Dispose();
 			}
 			protected override void OnGotFocus (EventArgs e) { BackColor = Color.Lavender; }
 			protected override void OnLostFocus (EventArgs e) { BackColor = Color.Beige; }
@@ -445,8 +463,11 @@ namespace Custom {
 			}
 			protected override void OnPaint (PaintEventArgs e) {
 				if (iicon != null) e.Graphics.DrawImage(iicon, 0, 0);
-				e.Graphics.DrawString(itext, new Font("",12f,FontStyle.Regular), new SolidBrush(Color.Black), 56f, 0f);
-				e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 0, Width - 1, 47);
+				using (Font f = new Font("",12f,FontStyle.Regular))
+				using (SolidBrush b = new SolidBrush(Color.Black))
+					e.Graphics.DrawString(itext, f, b, 56f, 0f);
+				using (Pen p = new Pen(Color.Black))
+					e.Graphics.DrawRectangle(p, 0, 0, Width - 1, 47);
 			}
 		}		
 		public class FileBrowserInput : UserControl { // filename textbox
@@ -482,10 +503,14 @@ namespace Custom {
 			}
 			protected override void OnPaint (PaintEventArgs e) {
 				if (iicon != null) e.Graphics.DrawImage(iicon, 0, 0);
-				e.Graphics.FillRectangle(new SolidBrush(Color.BlanchedAlmond), Width - 95, 0, Width - 2, 46);
-				e.Graphics.DrawLine(pen, Width - 96, 0, Width - 96, 47);
-				e.Graphics.DrawString(ifilter, new Font("",12f,FontStyle.Regular), new SolidBrush(Color.Blue), 
-					(float)(Width - 50 - (int)e.Graphics.MeasureString(ifilter,new Font("",12f,FontStyle.Regular)).Width/2), 2f);
+				using (SolidBrush b = new SolidBrush(Color.BlanchedAlmond))
+				using (Font f = new Font("",12f,FontStyle.Regular)) {
+					e.Graphics.FillRectangle(b, Width - 95, 0, Width - 2, 46);
+					e.Graphics.DrawLine(pen, Width - 96, 0, Width - 96, 47);
+					b.Color = Color.Blue;
+					e.Graphics.DrawString(ifilter, f, b, 
+						(float)(Width - 50 - (int)e.Graphics.MeasureString(ifilter,f).Width/2), 2f);
+				}
 				e.Graphics.DrawLine(pen, 0, 47, Width - 1, 47);
 				e.Graphics.DrawLine(pen, Width - 1, 0, Width - 1, 47);
 			}

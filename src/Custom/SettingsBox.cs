@@ -187,10 +187,14 @@ namespace Custom
         {
             if(tset == null) return; //Corregge il Paint dopo il Dispose().
             //Bordo
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(0,48,96)),0,0,Width,36);
-            e.Graphics.DrawString(" [ TAB"+idTab+" ]  NotepadWS 2.7"+" - SylaLor 2010",tset.Font,new SolidBrush(tset.ForeColor),0,0);
-            e.Graphics.DrawString("start folder",tset.Font,new SolidBrush(tset.ForeColor),sfld.Right+8,sfld.Top+4);
-		    e.Graphics.DrawString("dictionary startup",tset.Font,new SolidBrush(tset.ForeColor),dset.Right+8,dset.Top+4);
+            using(SolidBrush b = new SolidBrush(Color.FromArgb(0,48,96)))
+            {
+                e.Graphics.FillRectangle(b,0,0,Width,36);
+                b.Color = tset.ForeColor;
+                e.Graphics.DrawString(" [ TAB"+idTab+" ]  NotepadWS 2.7"+" - SylaLor 2010",tset.Font,b,0,0);
+                e.Graphics.DrawString("start folder",tset.Font,b,sfld.Right+8,sfld.Top+4);
+                e.Graphics.DrawString("dictionary startup",tset.Font,b,dset.Right+8,dset.Top+4);
+            }
 		    
 		    //Pulsanti di azione
             Mtd.DrawButton(e.Graphics,240,dset.Bottom+12,110,45,"Apply",false);
@@ -202,10 +206,13 @@ namespace Custom
             if(tset == null) return; //Corregge il Paint dopo il Dispose().
             if(e.Y < dset.Bottom+12 || e.Y > dset.Bottom+12+45) return;
             
-            if(e.X > 240 && e.X < 240+110)
-		        Mtd.DrawButton(CreateGraphics(),240,dset.Bottom+12,110,45,"Apply",true);
-            if(e.X > 355 && e.X < 355+110)
-		        Mtd.DrawButton(CreateGraphics(),355,dset.Bottom+12,110,45,"Cancel",true);
+            using(Graphics g = CreateGraphics())
+            {
+                if(e.X > 240 && e.X < 240+110)
+                    Mtd.DrawButton(g,240,dset.Bottom+12,110,45,"Apply",true);
+                if(e.X > 355 && e.X < 355+110)
+                    Mtd.DrawButton(g,355,dset.Bottom+12,110,45,"Cancel",true);
+            }
         }
 
         void SettingsBox_MouseUp(object sender, MouseEventArgs e)

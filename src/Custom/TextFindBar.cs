@@ -52,6 +52,8 @@ namespace Custom
 			// Must match the paint layout: find ends at ClientSize.Width - 236 + 16, so repl
 			// starts 42 pixels later, e.g. width 480 gives 302.
 			repl.Location = new Point(16 + ClientSize.Width - 236 +42,7);
+			base.OnResize(e);
+			Invalidate();
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
@@ -64,19 +66,26 @@ namespace Custom
 			int r  = 16 + find.ClientSize.Width;
 
 			Mtd.paintBarBackground(g, 0, w, true);
-			g.DrawRectangle(new Pen(Color.Black,2),1,0,w-3,h-1);
+			using (Pen p = new Pen(Color.Black,2), p3 = new Pen(Color.Black,3), p4 = new Pen(Color.LightSteelBlue,4))
+			using (SolidBrush b = new SolidBrush(Color.LightGreen))
+			using (Font f = new Font("tahoma", 6.5F, FontStyle.Bold))
+			{
+				g.DrawRectangle(p,1,0,w-3,h-1);
 
-			g.FillEllipse(new SolidBrush(Color.LightGreen),new Rectangle(r + 12,8,16,16));
-			g.DrawEllipse(new Pen(Color.Black,3),new Rectangle(r + 10,6,18,18));
-			g.DrawLine(new Pen(Color.LightSteelBlue,4),r + 22,26,r + 30,h - 5);
-			g.DrawLine(new Pen(Color.Black,2),r + 20,24,r + 28,h - 5);
-			g.DrawLine(new Pen(Color.Black,2),r + 28,h - 5,r + 32,h - 6);
-			g.DrawLine(new Pen(Color.Black,2),r + 32,h - 6,r + 24,22);
+				g.FillEllipse(b,new Rectangle(r + 12,8,16,16));
+				g.DrawEllipse(p3,new Rectangle(r + 10,6,18,18));
+				g.DrawLine(p4,r + 22,26,r + 30,h - 5);
+				g.DrawLine(p,r + 20,24,r + 28,h - 5);
+				g.DrawLine(p,r + 28,h - 5,r + 32,h - 6);
+				g.DrawLine(p,r + 32,h - 6,r + 24,22);
 
-			g.DrawRectangle(new Pen(Color.Black,2),new Rectangle(r + 49, 6,81,27));
-			g.FillRectangle(new SolidBrush(Color.Orange),new Rectangle(r + 131, 6,80,27));
-			g.DrawRectangle(new Pen(Color.Black,2),new Rectangle(r + 131, 6,80,27));
-			g.DrawString("REPLACE",new Font("tahoma", 6.5F, FontStyle.Bold),new SolidBrush(Color.Black),new Rectangle(r + 135,10,80,27));
+				g.DrawRectangle(p,new Rectangle(r + 49, 6,81,27));
+				b.Color = Color.Orange;
+				g.FillRectangle(b,new Rectangle(r + 131, 6,80,27));
+				g.DrawRectangle(p,new Rectangle(r + 131, 6,80,27));
+				b.Color = Color.Black;
+				g.DrawString("REPLACE",f,b,new Rectangle(r + 135,10,80,27));
+			}
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
@@ -84,14 +93,18 @@ namespace Custom
 			// Pressed-state feedback is drawn straight onto the control; the Refresh in OnMouseUp
 			// wipes it.
 			Graphics g = this.CreateGraphics();
+			SolidBrush red = new SolidBrush(Color.Red);
 			int r  = 16 + find.ClientSize.Width;
 			int x = e.X;
 
 			if (x > r + 10 && x < r + 32)
-				g.FillEllipse(new SolidBrush(Color.Red),new Rectangle(r + 11, 7, 16, 16));
+				g.FillEllipse(red,new Rectangle(r + 11, 7, 16, 16));
 
 			if (x > r + 131 && x < r + 211)
-				g.DrawString("REPLACE",new Font("tahoma", 6.5F, FontStyle.Bold),new SolidBrush(Color.Red),new Rectangle(r + 135,10,80,27));
+				using (Font f = new Font("tahoma", 6.5F, FontStyle.Bold))
+					g.DrawString("REPLACE",f,red,new Rectangle(r + 135,10,80,27));
+			red.Dispose();
+			g.Dispose();
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)

@@ -23,10 +23,13 @@ namespace Custom
 			int h = ClientSize.Height;
 
 			Mtd.paintBarBackground(g, 0, w, true);
-			g.DrawString(st, Font, new SolidBrush(Color.MidnightBlue), 15, 7);		
-			g.DrawString(ch, Font, new SolidBrush(Color.Brown),        w-340, 7);
-			g.DrawString(ct, Font, new SolidBrush(Color.Chocolate),    w-215, 7);
-			g.DrawString(xy, Font, new SolidBrush(Color.Black),        w- 95, 7);
+			using (SolidBrush b = new SolidBrush(Color.MidnightBlue))
+			{
+				g.DrawString(st, Font, b, 15, 7);
+				b.Color = Color.Brown;     g.DrawString(ch, Font, b, w-340, 7);
+				b.Color = Color.Chocolate; g.DrawString(ct, Font, b, w-215, 7);
+				b.Color = Color.Black;     g.DrawString(xy, Font, b, w- 95, 7);
+			}
 		}
 
 
@@ -47,12 +50,16 @@ namespace Custom
 			xy  = Convert.ToString(Row) + ":" + Convert.ToString(Col);
 
 			Graphics g = CreateGraphics();
+			SolidBrush b = new SolidBrush(Color.Chocolate);
 			int w = ClientSize.Width;
 			// Only the rightmost 215 pixels are repainted, covering the count and position texts,
 			// to avoid a full Refresh on every caret move.
 			Mtd.paintBarBackground(g, w-215, 215, true);
-			g.DrawString(ct, Font, new SolidBrush(Color.Chocolate), w-215, 7);
-			g.DrawString(xy, Font, new SolidBrush(Color.Black), w- 95, 7);
+			g.DrawString(ct, Font, b, w-215, 7);
+			b.Color = Color.Black;
+			g.DrawString(xy, Font, b, w- 95, 7);
+			b.Dispose();
+			g.Dispose();
 		}
 
 

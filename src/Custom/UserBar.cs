@@ -29,15 +29,19 @@ namespace Custom
 
             // Background paint
             Mtd.paintBarBackground(g, 0, w, true);
+            Pen p = new Pen(Color.SteelBlue, 2);
             // Divider lines sit at t, 2t, 3t and 4t, the slot borders.
-            g.DrawLine(new Pen(Color.SteelBlue, 2), t, 0, t, h);
-            g.DrawLine(new Pen(Color.SteelBlue, 2), t * 2, 0, t * 2, h);
-            g.DrawLine(new Pen(Color.SteelBlue, 2), t * 3, 0, t * 3, h);
-            g.DrawLine(new Pen(Color.SteelBlue, 2), t * 4, 0, t * 4, h);
-            g.DrawRectangle(new Pen(Color.SteelBlue, 2), 1, 0, w - 3, h - 1);
+            g.DrawLine(p, t, 0, t, h);
+            g.DrawLine(p, t * 2, 0, t * 2, h);
+            g.DrawLine(p, t * 3, 0, t * 3, h);
+            g.DrawLine(p, t * 4, 0, t * 4, h);
+            g.DrawRectangle(p, 1, 0, w - 3, h - 1);
+            p.Dispose();
             // Drawing of labels
-            for (int i = 0; i < items.Length; ++i)
-                g.DrawString(items[i], new Font("tahoma", 8, FontStyle.Bold), new SolidBrush(Color.Black), new Rectangle(10 + t * i, 6, t - 10, h - 10));
+            using (Font f = new Font("tahoma", 8, FontStyle.Bold))
+            using (SolidBrush b = new SolidBrush(Color.Black))
+                for (int i = 0; i < items.Length; ++i)
+                    g.DrawString(items[i], f, b, new Rectangle(10 + t * i, 6, t - 10, h - 10));
         }
 
         // Painting focused item (face/mouse down)
@@ -59,17 +63,22 @@ namespace Custom
             else if (i > t * 4 && i < t * 5) i = t * 4;
 
             // paint over select width only
-            g.FillRectangle(new SolidBrush(Color.CadetBlue), i + 2, 0, t - 4, 3);
+            SolidBrush b = new SolidBrush(Color.CadetBlue);
+            g.FillRectangle(b, i + 2, 0, t - 4, 3);
             // The pressed slot repeats the normal background bands in reverse colour order, inset
             // by two pixels on each side.
-            g.FillRectangle(new SolidBrush(Color.SkyBlue), i + 2, 3, t - 4, 6);
-            g.FillRectangle(new SolidBrush(SystemColors.Control), i + 2, 6, t - 4, 20);
-            g.FillRectangle(new SolidBrush(Color.Aquamarine), i + 2, 20, t - 4, 38);
-            g.FillRectangle(new SolidBrush(Color.White), i + 2, 38, t - 4, 40);
+            b.Color = Color.SkyBlue;             g.FillRectangle(b, i + 2, 3, t - 4, 6);
+            b.Color = SystemColors.Control;      g.FillRectangle(b, i + 2, 6, t - 4, 20);
+            b.Color = Color.Aquamarine;          g.FillRectangle(b, i + 2, 20, t - 4, 38);
+            b.Color = Color.White;               g.FillRectangle(b, i + 2, 38, t - 4, 40);
 
             // Drawing of labels
-            for (int j = 0; j < items.Length; ++j)
-                g.DrawString(items[j], new Font("tahoma", 8, FontStyle.Bold), new SolidBrush(Color.Black), new Rectangle(10 + t * j, 6, t - 10, h - 10));
+            b.Color = Color.Black;
+            using (Font f = new Font("tahoma", 8, FontStyle.Bold))
+                for (int j = 0; j < items.Length; ++j)
+                    g.DrawString(items[j], f, b, new Rectangle(10 + t * j, 6, t - 10, h - 10));
+            b.Dispose();
+            g.Dispose();
         }
 
         // Choose selection

@@ -39,26 +39,28 @@ namespace Custom
             Graphics g = e.Graphics;
             Pen p = new Pen(Color.Black, 2);
             SolidBrush sb = new SolidBrush(Color.Red);
-            g.DrawString(desc, new Font("Tahoma", 8, FontStyle.Bold), sb, 10, 8);
+            Font f = new Font("Tahoma", 8, FontStyle.Bold);
+            g.DrawString(desc, f, sb, 10, 8);
 
             // Class
             sb.Color = Color.Black;
             // Path
-            if ((path.Length > 25) && (path.Contains('\\')))
+            string shown = path;
+            if ((shown.Length > 25) && (shown.Contains('\\')))
             {
-                // path itself is rewritten during paint, so later paints see the shortened form
-                // and do not shorten it again.
-                string startpath = path.Substring(0, path.IndexOf('\\'));
+                // Only the drawn copy is shortened; path keeps the full value for later paints.
+                string startpath = shown.Substring(0, shown.IndexOf('\\'));
 
                 // Leading folders are dropped until the rest is at most 18 characters or has no
                 // more separators; the first folder is then put back in front, as in
                 // "root\...\tail".
-                while (path.Length > 18 && path.Contains('\\'))
-                    path = path.Substring(path.IndexOf('\\') + 1);
-                path = startpath + "\\...\\" + path;
+                while (shown.Length > 18 && shown.Contains('\\'))
+                    shown = shown.Substring(shown.IndexOf('\\') + 1);
+                shown = startpath + "\\...\\" + shown;
             }
                 // Draw path
-            g.DrawString(path, new Font("Tahoma", 7, FontStyle.Bold), sb, 10, 32);
+            using (Font small = new Font("Tahoma", 7, FontStyle.Bold))
+                g.DrawString(shown, small, sb, 10, 32);
             // Selection Button array
             g.DrawRectangle(p, r+100, 16, 150, 30);
             sb.Color = Color.FromArgb(75, 145, 195);
@@ -68,11 +70,18 @@ namespace Custom
             g.FillRectangle(sb, r + 132, 19, 87, 28);
             // Arrow buttons sit at r+100 to r+130 and r+220 to r+250; moving r shifts the whole
             // selector.
-            g.DrawString("<", new Font("Tahoma", 9, FontStyle.Regular), sb, r + 105, 14);
-            g.DrawString(">", new Font("Tahoma", 9, FontStyle.Regular), sb, r + 228, 14);
+            using (Font arrows = new Font("Tahoma", 9, FontStyle.Regular))
+            {
+                g.DrawString("<", arrows, sb, r + 105, 14);
+                g.DrawString(">", arrows, sb, r + 228, 14);
+            }
             sb.Color = Color.Black;
             // Value (current)
-            g.DrawString(Value, new Font("Tahoma", 8, FontStyle.Regular), sb, new Rectangle(r + 140, 20, 75, 30));
+            using (Font regular = new Font("Tahoma", 8, FontStyle.Regular))
+                g.DrawString(Value, regular, sb, new Rectangle(r + 140, 20, 75, 30));
+            f.Dispose();
+            sb.Dispose();
+            p.Dispose();
         }
 
         // Gotfocus & lostfocus
@@ -103,11 +112,10 @@ namespace Custom
         // press button
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            // The hit areas match the drawn buttons horizontally; vertically they run from 22 to
-            // 50, while the buttons are drawn from 16 to 46.
-            if (e.X > r + 100 && e.X < r + 130 && e.Y > 22 && e.Y < 50)
+            // The hit areas match the drawn buttons, from 16 to 46 vertically.
+            if (e.X > r + 100 && e.X < r + 130 && e.Y > 16 && e.Y < 46)
                 ValueDown();
-            if (e.X > r + 220 && e.X < r + 250 && e.Y > 22 && e.Y < 50)
+            if (e.X > r + 220 && e.X < r + 250 && e.Y > 16 && e.Y < 46)
                 ValueUp();
         }
 

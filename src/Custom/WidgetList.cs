@@ -60,6 +60,7 @@ namespace Custom {
             Pen p = new Pen(Color.Black, 1);
             if (side == 0) g.DrawLine(p, 0, 0, 0, ClientSize.Height);
             if (side == 1) g.DrawLine(p, ClientSize.Width - 1, 0, ClientSize.Width - 1, ClientSize.Height);
+            p.Dispose();
         }
         protected virtual void OnWidgetClick(EventArgs e) {
             if (WidgetClick != null)
@@ -76,11 +77,13 @@ namespace Custom {
         }
 
         void widget_MouseDown(object sender, MouseEventArgs e) {
+            // A box that never received an image has no slot number and no action.
+            if (((PictureBox)sender).Tag == null) return;
             index = (int)((PictureBox)sender).Tag;
             set();
         }
         void Widget_Click(object sender, EventArgs e) {
-            WidgetClick(sender, e);
+            if (((PictureBox)sender).Tag != null) WidgetClick(sender, e);
         }
         void WidgetList_KeyDown(object sender, KeyEventArgs e) {
             if (e.KeyCode == Keys.Down) {
@@ -220,9 +223,9 @@ namespace Custom {
             if (Parent.Controls.Contains(popup)) Parent.Controls.Remove(popup);
         }
         public void addLabels(string text) {
-            // Text with '|' replaces all labels at once; otherwise the text becomes the label for
-            // the next button to be added.
-            if (text.Contains('|')) labels = Mtd.tokens(text, '|');
+            // Text with '|' replaces all labels at once, keeping one slot for each of the six
+            // buttons; otherwise the text becomes the label for the next button to be added.
+            if (text.Contains('|')) { labels = Mtd.tokens(text, '|'); Array.Resize(ref labels, 6); }
             else
             if (count < 6) labels[count] = text;
         }
