@@ -92,8 +92,19 @@ public class BarsAndMenusTests : Ui
         Assert.Equal(1, Doc.cfg[3]);
         Assert.Equal(path, Doc.textLabel.Text.Replace('\n', ' '));
         Assert.True(DarkPixels(Doc.textLabel) > 100, "the label shows its text and border");
-    }
 
+        Start(Write("tab\tname.txt", "x"));                       // a tab on the last line
+        MainMenu(3);
+        Assert.True(DarkPixels(Doc.textLabel) > 100);
+        using (Form host = Host())
+        {
+            CustomLabel label = new CustomLabel();
+            label.Size = new Size(300, 60);
+            host.Controls.Add(label);
+            label.Text = "\b1.\tnumbered";                         // a numbered last line
+            Assert.True(DarkPixels(label) > 50);
+        }
+    }
 
     [Fact]
     public void EditMenuActionsAndSearches()
@@ -144,6 +155,17 @@ public class BarsAndMenusTests : Ui
         EditMenu(7);                                               // Search dictionary
         Assert.Null(Child<OnlineSearch>(Doc));
         Assert.Equal(children, Doc.Controls.Count);
+
+        using (Form host = Host())                                 // a menu with no GotSelection handler
+        {
+            CustomMenu menu = new CustomMenu();
+            menu.Add(new[] { "one", "two" });
+            host.Controls.Add(menu);
+            menu.SetIndex(0);
+            Key(menu, Keys.Down);
+            Key(menu, Keys.Enter);
+            Assert.Equal(1, menu.Index);
+        }
     }
 
     [Fact]

@@ -91,6 +91,25 @@ public class DocumentJobsTests : Ui
         Assert.True(Doc.textEditList.Visible);
         RingClick(4);
         Assert.True(Doc.textAddList.Visible);
+
+        using (Form host = Host())                                 // three pictures, two labels
+        {
+            WidgetList ring = new WidgetList(1);
+            int clicks = 0;
+            ring.WidgetClick += delegate { clicks++; };
+            for (int i = 0; i < 3; i++) ring.add(new Bitmap(8, 8));
+            ring.addLabels("first|second");
+            host.Controls.Add(ring);
+            ring.show();
+            Key(ring, Keys.Down);
+            Key(ring, Keys.Down);
+            Assert.Equal(2, ring.index);
+            PictureBox empty = Get<PictureBox[]>(ring, "widgets")[4];
+            MouseDown(empty, 1, 1);
+            Call(empty, "OnClick", EventArgs.Empty);
+            Assert.Equal(2, ring.index);
+            Assert.Equal(0, clicks);
+        }
     }
 
     [Fact]
@@ -132,6 +151,11 @@ public class DocumentJobsTests : Ui
         MouseDown(Child<FileBrowser.FileBrowserBar>(Browser(form)), 470, 10);   // x
         Assert.Null(Browser(form));
         Assert.Equal("log b", Doc.textArea.Text);
+
+        form.Controls.Add(browser);                                // its second filter was picked
+        browser.OpenDialog(Temp, "txt");
+        Assert.Equal("txt", Child<FileBrowser.FileBrowserBox>(browser).cFilter);
+        browser.Close();
     }
 
     [Fact]

@@ -203,6 +203,16 @@ public abstract class Ui : IDisposable
         return seen;
     }
 
+    /// <summary>A form at (0,0) on the display, for a control used on its own.</summary>
+    protected static Form Host()
+    {
+        Form host = new Form();
+        host.StartPosition = FormStartPosition.Manual;
+        host.Location = Point.Empty;
+        host.Show();
+        return host;
+    }
+
     protected static FileBrowser Browser(Form form)
     {
         foreach (Control c in form.Controls) if (c is FileBrowser) return (FileBrowser)c;
