@@ -134,8 +134,9 @@ namespace Custom {
 		void bar_Uplevel (Object sender, EventArgs e) {
 			// Cutting at the last separator drops the last folder level, e.g. "\My
 			// Documents\Notes" becomes "\My Documents"; at "\My Documents" the cut leaves "",
-			// which the next line turns back into the root.
-			box.cFolder = box.cFolder.Substring(0, box.cFolder.LastIndexOf(Path.DirectorySeparatorChar));
+			// which the next line turns back into the root. A folder with no separator of this
+			// system, such as the default "\My Documents" here, is cut to "" too.
+			box.cFolder = box.cFolder.Substring(0, Math.Max(0, box.cFolder.LastIndexOf(Path.DirectorySeparatorChar)));
 			if (box.cFolder == "" || box.cFolder == null) box.cFolder = Path.DirectorySeparatorChar.ToString();
 			box_NewFolder(this, EventArgs.Empty);
 			box.ShowDialog();

@@ -166,6 +166,8 @@ public class DocumentJobsTests : Ui
         RingClick(2);
         Assert.Equal(@"\My Documents", Child<FileBrowser.FileBrowserLabel>(Browser(form)).itext);
         Assert.Equal("Untitled.txt", Child<FileBrowser.FileBrowserInput>(Browser(form)).FileName);
+        Key(Child<FileBrowser.FileBrowserBar>(Browser(form)), Keys.Enter);      // [..]
+        Assert.Equal(Path.DirectorySeparatorChar.ToString(), Child<FileBrowser.FileBrowserLabel>(Browser(form)).itext);
         MouseDown(Child<FileBrowser.FileBrowserBar>(Browser(form)), 470, 10);   // x
 
         Start(Write("old.txt", "old")).Close();
