@@ -67,10 +67,14 @@ namespace Custom
             g.FillRectangle(b, i + 2, 0, t - 4, 3);
             // The pressed slot repeats the normal background bands in reverse colour order, inset
             // by two pixels on each side.
-            b.Color = Color.SkyBlue;             g.FillRectangle(b, i + 2, 3, t - 4, 6);
-            b.Color = SystemColors.Control;      g.FillRectangle(b, i + 2, 6, t - 4, 20);
-            b.Color = Color.Aquamarine;          g.FillRectangle(b, i + 2, 20, t - 4, 38);
-            b.Color = Color.White;               g.FillRectangle(b, i + 2, 38, t - 4, 40);
+            b.Color = Color.SkyBlue;
+            g.FillRectangle(b, i + 2, 3, t - 4, 6);
+            b.Color = SystemColors.Control;
+            g.FillRectangle(b, i + 2, 6, t - 4, 20);
+            b.Color = Color.Aquamarine;
+            g.FillRectangle(b, i + 2, 20, t - 4, 38);
+            b.Color = Color.White;
+            g.FillRectangle(b, i + 2, 38, t - 4, 40);
 
             // Drawing of labels
             b.Color = Color.Black;
